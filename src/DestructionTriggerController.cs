@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestructionTriggerController : MonoBehaviour {
+	public BackgroundController background;
+
+	private void OnTriggerEnter2D(Collider2D other) {
+		if("BackgroundDestroyer".Equals(other.name)) {
+			Destroy(gameObject);
+		}
+	}
+}
