@@ -14,6 +14,8 @@ using UnityEngine;
 
 public class Utils
 {
+    public static string connectionCheckUrl = "https://www.apple.com";
+
     public static void clearTransform(Transform t)
     {
         // Destroy takes effect at the end of the frame, so childCount stays the same during the
@@ -37,7 +39,7 @@ public class Utils
             // Blocks the calling thread until a response arrives or an error is thrown. Any
             // exception, such as a DNS, connection or certificate failure, is logged and counted
             // as offline.
-            stream = client.OpenRead("https://www.apple.com");
+            stream = client.OpenRead(connectionCheckUrl);
             return true;
         }
         catch (Exception ex)
