@@ -268,17 +268,17 @@ public class Scene
         character.gameController = game;
         game.character = character;
 
-        GameObject baseObj = Obj("CharacterBase", charObj.transform, 0, 0);
-        Box(baseObj, 2, 0.2f, false);
+        GameObject baseObj = Obj("CharacterBase", charObj.transform, 0, 0.2f);
+        Box(baseObj, 2, 0.4f, false);
         character.characterBase = baseObj;
 
-        GameObject gnomeObj = Obj("Gnome", charObj.transform, 0, 0.6f);
+        GameObject gnomeObj = Obj("Gnome", charObj.transform, 0, 0.9f);
         Box(gnomeObj, 0.8f, 1.2f, true, -0.1f);
         Box(gnomeObj, 0.8f, 1, false);
         Body(gnomeObj, false, 3);
         gnome = gnomeObj.AddComponent<CharacterPhysicsController>();
         gnome.characterBase = baseObj.GetComponent<BoxCollider2D>();
-        gnome.jumpForce = 700;
+        gnome.jumpForce = 625;
         gnome.blowbackForce = 300;
         gnome.diggForce = -150;
         gnome.character = character;
@@ -288,7 +288,7 @@ public class Scene
 
         character.mainCharacter = Off(Obj("MainCharacter", gnomeObj.transform));
         Sprite2D(character.mainCharacter, "gnome");
-        character.staticCharacter = Obj("StaticCharacter", charObj.transform, 0, 0.6f);
+        character.staticCharacter = Obj("StaticCharacter", charObj.transform, 0, 0.9f);
         Sprite2D(character.staticCharacter, "gnome");
 
         GameObject animShovel = Obj("AnimatedShovel", charObj.transform, 0.5f, 0.6f);
@@ -311,7 +311,7 @@ public class Scene
         // Effects: the shovel's own effect that travels with the blocks, and the hit effect
         Transform effects = Obj("ShovelEffects", gnomeObj.transform).transform;
         shovel.effectsContainers = new Transform[] { effects };
-        GameObject blockFx = Obj("SparkFX", effects, 0, -0.5f);
+        GameObject blockFx = Obj("BlockFX", effects, 0, -0.5f);
         blockFx.tag = "ShovelBlockFX";
         Sprite2D(blockFx, "spark");
         GameObject hitFx = Off(Obj("HitFX", effects, 0, -0.5f));
@@ -464,11 +464,11 @@ public class Scene
     // note, the game-end trigger and the winning gnome.
     RoomController BuildRoom()
     {
-        GameObject go = Obj("Room", prefabs, 0, 5);
+        GameObject go = Obj("Room", prefabs);
         RoomController room = go.AddComponent<RoomController>();
         room.floorHole = Obj("FloorHole", go.transform);
         room.tapAudio = Sound(go);
-        GameObject buttons = Ui("RoomButtons", go.transform);
+        GameObject buttons = Ui("RoomButtons", go.transform, 0, 7);
         room.buttonsContainer = buttons.AddComponent<Canvas>();
         Transform t = buttons.transform;
         Btn("Stove", t, room.onStoveClick);
@@ -490,7 +490,7 @@ public class Scene
         room.newTaskMedal = Anim(Off(Obj("NewTaskMedal", t)));
         room.newTaskNote = Off(Ui("NewTaskNote", t));
         room.newTaskNote.AddComponent<Text>().text = "New task!";
-        room.gameEndTrigger = Off(Obj("GameEndTrigger", go.transform, 0, -2));
+        room.gameEndTrigger = Off(Obj("GameEndTrigger", go.transform, 0, -3));
         Box(room.gameEndTrigger, 4, 0.5f, true);
         room.winGnome = Off(Ui("WinGnome", go.transform));
         room.winGnome.AddComponent<Text>().text = "You reached the other side!";
@@ -659,6 +659,7 @@ public class Scene
         popups.menuExitAudio = popups.menuEnterAudio;
         Btn("Close", go.transform, popups.hide);
         game.popupController = popups;
+        settings.popupController = popups;
         ShowelController shovel = game.shovelController;
 
         // Shovel store and its item
