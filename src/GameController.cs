@@ -262,7 +262,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
 
     public void onClick(float result1, float result2)
     {
-        if (result2 > 0)
+        if (result2 >= 0)
         {
             indicator.addValue(secondZoneBonus);
             indicator.gameObject.SetActive(true);
@@ -273,7 +273,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
             }
         }
 
-        if (result1 > 0 || result2 > 0)
+        if (result1 >= 0 || result2 >= 0)
         {
             onHit();
         }
