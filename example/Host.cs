@@ -70,7 +70,15 @@ public class Host
             {
                 if (b.interactable)
                 {
-                    b.onClick.Invoke();
+                    // As the event system does, an exception in a handler is logged.
+                    try
+                    {
+                        b.onClick.Invoke();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError(e.ToString());
+                    }
                 }
                 return true;
             }

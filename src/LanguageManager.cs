@@ -33,7 +33,7 @@ public class LanguageManager : MonoBehaviour
         return localeMapping.ContainsKey(systemLanguage) ? localeMapping[systemLanguage] : FALLBACK_LOCALE;
     }
 
-    private string getLocale()
+    public string getLocale()
     {
         var locale = StateHolder.getSelectedLocale();
         if (!string.IsNullOrEmpty(locale))

@@ -26,7 +26,7 @@ public class LanguageScreenController : AbstractPopupScreenController {
     {
         Utils.clearTransform(listContainer);
         controllers = new Dictionary<string, LanguageItemController>();
-        selectedLocale = StateHolder.getSelectedLocale();
+        selectedLocale = languageManager.getLocale();
         string[] langs = languages.Split(',');
         foreach (string lang in langs)
         {

@@ -22,6 +22,7 @@ public static class Fresh
     public static Host Start(bool clearPrefs = true, bool tutorialPassed = true, bool isOnline = false, Action prepare = null)
     {
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(7);
         if (clearPrefs)
         {
             PlayerPrefs.DeleteAll();

@@ -7,9 +7,13 @@ using Xunit;
 public class RoundTests
 {
     // Launch, welcome, Play, and the frames until the counter has run out and the slider moves.
-    public static Host Playing(bool online = false, Action prepare = null)
+    public static Host Playing(bool online = false, Action prepare = null, Action<GameController> setup = null)
     {
         Host host = Fresh.Start(isOnline: online, prepare: prepare);
+        if (setup != null)
+        {
+            setup(host.scene.game);
+        }
         host.Do("wait 3");
         host.Do("click Welcome");
         host.Do("click Play");
@@ -153,10 +157,9 @@ public class RoundTests
     [Fact]
     public void CoinsAreCountedAndACollectedBoxOpensTheRewardBeforeTheResults()
     {
-        Host host = Playing();
+        Host host = Playing(setup: g => g.boxRandomInterval = 1);
         GameController game = host.scene.game;
         game.alwaysHit = true;
-        game.boxRandomInterval = 1;
         List<DiggedBlockController> coinBlocks = new List<DiggedBlockController>();
         for (int i = 0; i < 11; i++)
         {
