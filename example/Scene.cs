@@ -84,15 +84,17 @@ public class Scene
 
     Button Btn(string name, Transform parent, UnityAction action)
     {
-        GameObject go = Ui(name, parent);
+        return Press(Ui(name, parent), action);
+    }
+
+    // Makes go a button with its image, pointed at its handler, that pulses when pressed.
+    Button Press(GameObject go, UnityAction action)
+    {
         Image image = go.AddComponent<Image>();
         image.sprite = Art("button");
         Button b = go.AddComponent<Button>();
         b.image = image;
-        if (action != null)
-        {
-            b.onClick.AddListener(action);
-        }
+        b.onClick.AddListener(action);
         go.AddComponent<ButtonClickAnimation>();
         return b;
     }
@@ -207,7 +209,7 @@ public class Scene
         play.gameController = game;
         Body(playObj, true);
         Box(playObj, 1, 0.5f, true);
-        playObj.AddComponent<Button>().onClick.AddListener(play.onClick);
+        Press(playObj, play.onClick);
         game.playButton = playObj;
         BuildCharacter(r, scope);
 
@@ -612,8 +614,7 @@ public class Scene
         // Welcome screen and tutorial
         GameObject welcomeObj = Off(Ui("Welcome", ui));
         welcome = welcomeObj.AddComponent<WelcomeScreenController>();
-        Button welcomeButton = welcomeObj.AddComponent<Button>();
-        welcomeButton.onClick.AddListener(welcome.onClick);
+        Press(welcomeObj, welcome.onClick);
         welcome.popupText = Label("WelcomeText", welcomeObj.transform, "welcome.text");
         welcome.popup = Anim(Ui("WelcomePopup", welcomeObj.transform));
         welcome.gnome = Anim(Ui("WelcomeGnome", welcomeObj.transform));
@@ -671,10 +672,7 @@ public class Scene
         store.adsManager = ads;
         GameObject item = Ui("ShovelItem", prefabs);
         ShovelStoreProductController product = item.AddComponent<ShovelStoreProductController>();
-        item.AddComponent<Image>();
-        product.button = item.AddComponent<Button>();
-        product.button.image = item.GetComponent<Image>();
-        product.button.onClick.AddListener(product.onButtonClick);
+        product.button = Press(item, product.onButtonClick);
         product.buyButton = product.button;
         product.shovelImage = Img("ShovelImage", item.transform);
         product.mainText = Off(Label("ShovelState", item.transform).gameObject).GetComponent<Text>();
@@ -787,10 +785,7 @@ public class Scene
         languages.languageManager = languageManager;
         GameObject langItem = Ui("LanguageItem", prefabs);
         LanguageItemController lang = langItem.AddComponent<LanguageItemController>();
-        langItem.AddComponent<Image>();
-        lang.button = langItem.AddComponent<Button>();
-        lang.button.image = langItem.GetComponent<Image>();
-        lang.button.onClick.AddListener(lang.onClick);
+        lang.button = Press(langItem, lang.onClick);
         lang.checkMark = Off(Ui("Checked", langItem.transform));
         lang.checkMark.AddComponent<Text>().text = "checked";
         lang.spritesPath = "Sprites/Flags";

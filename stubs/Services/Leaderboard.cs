@@ -54,6 +54,7 @@ namespace GooglePlayGames
 
         public void ShowLeaderboardUI()
         {
+            Console.Error.WriteLine("Leaderboard: " + scores.Count + " board(s)");
             foreach (var s in scores) Console.Error.WriteLine("Leaderboard " + s.Key + ": " + s.Value);
         }
     }
