@@ -162,8 +162,9 @@ public class Scene
         Obj("EventSystem", r).AddComponent<EventSystem>();
 
         // Managers
-        game = Obj("GameController", r).AddComponent<GameController>();
+        // The language manager starts first, as the texts of the others' Start come from it.
         languageManager = Obj("LanguageManager", r).AddComponent<LanguageManager>();
+        game = Obj("GameController", r).AddComponent<GameController>();
         tasksManager = Obj("DailyTasksManager", r).AddComponent<DailyTasksManager>();
         tasksManager.taskLifeTimeHours = 24;
         AdsManager ads = Obj("AdsManager", r).AddComponent<AdsManager>();
