@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class LaunchTests
@@ -26,9 +27,11 @@ public class LaunchTests
         Assert.True(host.Click("Stove", 1));
 
         // The next start reads the saved state back from PlayerPrefs' file.
-        string output = RunExample("wait 3\nclick Welcome\nquit\n");
+        string output = RunExample("wait 3\nclick Welcome\nclick Play\nwait 3\nquit\n");
         Assert.Contains("WelcomeText: " + LanguageManager.getLocalizedStringByKey("welcome.text"), output);
         Assert.DoesNotContain("TutorialText", output);
+        // Every text is localized from the start, none shows its key.
+        Assert.DoesNotMatch(new Regex("^[^:]+: [a-z0-9]+(\\.[a-z0-9]+)+$", RegexOptions.Multiline), output);
     }
 
     static string RunExample(string input)
