@@ -478,17 +478,11 @@ public class Scene
         Btn("Shop", t, room.onShopClick);
         Btn("Tasks", t, room.onDailyTasksClick);
         Button chest = Btn("Chest", t, room.onDailyChestClick);
-        GameObject chestGlow = Obj("ChestGlow", chest.transform);
-        Anim(chestGlow);
-        chestGlow.AddComponent<AnimationTimer>().animationInterval = 3;
-        room.chestTimer = Timer("ChestTimer", t, chest, "daily.chest.open.time", 24 * 3600, chestGlow);
+        room.chestTimer = Timer("ChestTimer", t, chest, "daily.chest.open.time", 24 * 3600);
 
         room.adsBoxController = Ui("AdBoxPanel", go.transform);
         Button adBox = Btn("AdBox", room.adsBoxController.transform, room.onAdBoxClick);
-        GameObject adBoxGlow = Obj("AdBoxGlow", adBox.transform);
-        Anim(adBoxGlow);
-        adBoxGlow.AddComponent<AnimationTimer>().animationInterval = 3;
-        room.adBoxTimer = Timer("AdBoxTimer", room.adsBoxController.transform, adBox, "ad.box.open.time", 3600, adBoxGlow);
+        room.adBoxTimer = Timer("AdBoxTimer", room.adsBoxController.transform, adBox, "ad.box.open.time", 3600);
 
         room.newTaskMedal = Anim(Off(Obj("NewTaskMedal", t)));
         room.newTaskNote = Off(Ui("NewTaskNote", t));
@@ -500,8 +494,13 @@ public class Scene
         return room;
     }
 
-    DailyChestTimer Timer(string name, Transform parent, Button button, string key, int seconds, GameObject glow)
+    // The timer of a button that opens once it has run out; the button's glow replays its
+    // animation every few seconds and shows while the button is open.
+    DailyChestTimer Timer(string name, Transform parent, Button button, string key, int seconds)
     {
+        GameObject glow = Obj(button.name + "Glow", button.transform);
+        Anim(glow);
+        glow.AddComponent<AnimationTimer>().animationInterval = 3;
         GameObject go = Ui(name, parent);
         DailyChestTimer timer = go.AddComponent<DailyChestTimer>();
         timer.timeText = go.AddComponent<Text>();
