@@ -93,6 +93,9 @@ public class SliderController : MonoBehaviour {
             initialSize = background.sizeDelta;
             initialSizeSet = true;
         }
+        maxSeriesGreat = 0;
+        totalGreat = 0;
+        curSeriesGreat = 0;
 
         calculate();
 
@@ -204,9 +207,7 @@ public class SliderController : MonoBehaviour {
         targetArea.gameObject.SetActive(false);
         slider.gameObject.SetActive(false);
         targetArea2.gameObject.SetActive(false);
-        maxSeriesGreat = 0;
-        totalGreat = 0;
-        curSeriesGreat = 0;
+        resetSeriesGreat();
     }
 
     public void setSpeed(float percent) {

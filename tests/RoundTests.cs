@@ -261,26 +261,27 @@ public class RoundTests
     {
         Host host = Playing();
         GameController game = host.scene.game;
-        Hit(host);
-        Hit(host);
-        game.alwaysHit = false;
-        string screen = host.Do("wait 6");
-        Assert.True(screen.Contains("Depth: 2"), screen);
-        Assert.True(screen.Contains("NewBest: "), screen);
-        Assert.Equal(2, StateHolder.getHighScore());
-        Assert.Equal(2, GooglePlayGames.PlayGamesPlatform.scores[GPGSIds.leaderboard_best_diggers]);
         DailyTaskList tasks = DailyTaskList.loadDefault();
-        for (int i = 0; i < tasks.groups.Count; i++)
+        StateHolder.registerDailyTask(0, tasks.getById("great.daily"));
+        StateHolder.registerDailyTask(1, tasks.getById("series.great.round"));
+        StateHolder.registerDailyTask(2, tasks.getById("games.daily"));
+        for (int i = 0; i < 4; i++)
         {
-            DailyTask task = tasks.getById(StateHolder.getDailyTaskId(i));
-            if (task.statKey == "games")
-            {
-                Assert.Equal(1, StateHolder.getDailyTaskStat(task));
-            }
+            Hit(host);
         }
+        string screen = host.Do("wait 6");
+        Assert.True(screen.Contains("Depth: 4"), screen);
+        Assert.True(screen.Contains("NewBest: "), screen);
+        Assert.Equal(4, StateHolder.getHighScore());
+        Assert.Equal(4, GooglePlayGames.PlayGamesPlatform.scores[GPGSIds.leaderboard_best_diggers]);
+        // The round's great hits, its series of them and the game reach their tasks.
+        Assert.Equal(4, StateHolder.getDailyTaskStat("great.daily"));
+        Assert.Equal(4, StateHolder.getDailyTaskStat("series.great.round"));
+        Assert.Equal(1, StateHolder.getDailyTaskStat("games.daily"));
 
         screen = host.Do("click Restart");
         Assert.True(screen.Contains("Counter: 3"), screen);
+        Assert.Equal(0, host.scene.slider.maxSeriesGreat);
         UntilSliding(host);
         screen = host.Do("wait 6");
         Assert.False(screen.Contains("NewBest: "), screen);
