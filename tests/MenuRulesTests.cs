@@ -33,8 +33,8 @@ public class MenuRulesTests
         Host host = MenuTests.Room(online: true);
         Advertisement.nextResult = ShowResult.Skipped;
         Store(host);
-        host.Do("click ShovelItem 4");
-        Assert.False(StateHolder.isShovelOpen(ShovelList.loadDefault().getById("wood")));
+        host.Do("click ShovelItem 6");
+        Assert.False(StateHolder.isShovelOpen(ShovelList.loadDefault().getById("laser")));
         Assert.Equal("basic", StateHolder.getSelectedShovel().shovelId);
     }
 
@@ -58,14 +58,14 @@ public class MenuRulesTests
     public void APaidShovelIsOpenedAndSelected()
     {
         Host host = MenuTests.Room(online: true);
-        ShovelStoreProductController rocket = Store(host)[4];
-        host.Do("click ShovelItem 5");
+        ShovelStoreProductController wood = Store(host)[3];
+        host.Do("click ShovelItem 4");
         host.Do("wait 0.1");
-        Assert.False(StateHolder.isShovelOpen(rocket.shovel));
-        host.scene.iapManager.onPurchase("shovel.rocket");
-        Assert.True(StateHolder.isShovelOpen(rocket.shovel) && StateHolder.isProductPurchased("shovel.rocket"));
-        Assert.Equal("rocket", host.scene.game.shovelController.shovel.shovelId);
-        Assert.False(rocket.button.interactable);
+        Assert.False(StateHolder.isShovelOpen(wood.shovel));
+        host.scene.iapManager.onPurchase("shovel.wood");
+        Assert.True(StateHolder.isShovelOpen(wood.shovel) && StateHolder.isProductPurchased("shovel.wood"));
+        Assert.Equal("wood", host.scene.game.shovelController.shovel.shovelId);
+        Assert.False(wood.button.interactable);
     }
 
     [Fact]

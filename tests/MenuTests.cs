@@ -70,7 +70,7 @@ public class MenuTests
         ShovelStoreController store = (ShovelStoreController)host.scene.popups.shovelStore;
         ShovelStoreProductController[] items = store.listContainer.GetComponentsInChildren<ShovelStoreProductController>();
         Assert.Equal(ShovelList.loadDefault().items.Select(s => s.shovelId), items.Select(i => i.shovel.shovelId));
-        Assert.Equal(new[] { L("shovel.state.selected"), "100", "500", L("shovel.action.watch"), "$0.99", "$1.99", L("shovel.state.special"), L("shovel.state.soon") }, Lines(screen, "ShovelState", "Price"));
+        Assert.Equal(new[] { L("shovel.state.selected"), "100", "500", "$0.99", "300", L("shovel.action.watch"), L("shovel.state.special"), L("shovel.state.soon") }, Lines(screen, "ShovelState", "Price"));
         Assert.Same(store.shovelStoreImages[0], items[0].shovelImage.sprite);
         Assert.Same(store.shovelStoreInactiveImages[1], items[1].shovelImage.sprite);
 
@@ -80,13 +80,13 @@ public class MenuTests
         Assert.False(StateHolder.isShovelSelected(items[0].shovel));
         Assert.Same(store.shovelStoreImages[1], items[1].shovelImage.sprite);
 
+        host.Do("click ShovelItem 6");
+        Assert.Equal("laser", StateHolder.getSelectedShovel().shovelId);
+        Assert.True(StateHolder.isShovelOpen(items[5].shovel));
         host.Do("click ShovelItem 4");
-        Assert.Equal("wood", StateHolder.getSelectedShovel().shovelId);
-        Assert.True(StateHolder.isShovelOpen(items[3].shovel));
-        host.Do("click ShovelItem 5");
         host.Do("wait 0.1");
-        Assert.False(StateHolder.isShovelOpen(items[4].shovel));
-        Assert.Equal("wood", StateHolder.getSelectedShovel().shovelId);
+        Assert.False(StateHolder.isShovelOpen(items[3].shovel));
+        Assert.Equal("laser", StateHolder.getSelectedShovel().shovelId);
 
         screen = host.Do("click ShovelItem 2");
         Assert.Equal(50, StateHolder.getCoinsCount());

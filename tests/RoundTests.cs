@@ -136,13 +136,21 @@ public class RoundTests
         Assert.False(host.scene.slider.gameObject.activeSelf);
     }
 
+    // The rocket is bought with coins, the laser through its ad.
     [Theory]
-    [InlineData("rocket")]
-    [InlineData("laser")]
-    public void SpecialShovelsDigThroughTheirEmittedObjects(string shovelId)
+    [InlineData("rocket", 5)]
+    [InlineData("laser", 6)]
+    public void SpecialShovelsDigThroughTheirEmittedObjects(string shovelId, int item)
     {
-        Host host = Playing(prepare: () => StateHolder.setShovelSelected(ShovelList.loadDefault().getById(shovelId), true));
+        Host host = MenuTests.Room(online: true, coins: 300);
+        host.Do("click Stove");
+        host.Do("click ShovelItem " + item);
+        Assert.Equal(shovelId, StateHolder.getSelectedShovel().shovelId);
+        host.Do("click Close");
+        host.Do("click Play");
+        UntilSliding(host);
         GameController game = host.scene.game;
+        Assert.Equal(shovelId, game.shovelController.shovel.shovelId);
         Assert.NotNull(game.shovelController.emitter);
         game.alwaysHit = true;
         host.Do("tap");
