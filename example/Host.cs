@@ -114,7 +114,17 @@ public class Host
         SliderController s = scene.slider;
         if (s.slider.gameObject.activeInHierarchy)
         {
-            sb.Append(string.Format(CultureInfo.InvariantCulture, "slider: {0:0.0} target: {1:0.0}\n", s.slider.anchoredPosition.x, s.targetArea.anchoredPosition.x));
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "slider: {0:0.0} target: {1:0.0}", s.slider.anchoredPosition.x, s.targetArea.anchoredPosition.x));
+            if (s.targetArea2.gameObject.activeInHierarchy)
+            {
+                sb.Append(string.Format(CultureInfo.InvariantCulture, " target2: {0:0.0}", s.targetArea2.anchoredPosition.x));
+            }
+            sb.Append('\n');
+        }
+        IndicatorController indicator = scene.game.indicator;
+        if (indicator.gameObject.activeInHierarchy)
+        {
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "indicator: {0:0.00}\n", indicator.progresImage.fillAmount));
         }
         return sb.ToString();
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -112,18 +113,28 @@ public class RoundTests
     {
         Host host = Playing();
         GameController game = host.scene.game;
+        SliderController slider = host.scene.slider;
         game.alwaysHit = true;
+        string screen = host.Do("wait 0.02");
+        Assert.False(screen.Contains("target2: ") || screen.Contains("indicator: "), screen);
         game.jumpTo(45);
-        Hit(host);
+        screen = Hit(host);
         Assert.Equal(1, game.indicatorMode);
         Assert.True(game.indicator.gameObject.activeSelf);
+        Assert.Contains(string.Format(CultureInfo.InvariantCulture, "indicator: {0:0.00}\n", game.indicator.progresImage.fillAmount), screen);
+        // The screen shows the second target while it is there.
+        for (int i = 0; i < 20 && !slider.targetArea2.gameObject.activeSelf; i++)
+        {
+            screen = Hit(host);
+        }
+        Assert.Contains(string.Format(CultureInfo.InvariantCulture, " target2: {0:0.0}\n", slider.targetArea2.anchoredPosition.x), screen);
         Assert.True(game.flashlightOn);
         host.Do("click Light");
         Assert.False(game.flashlightOn);
         Assert.False(game.flashlightImage.gameObject.activeSelf);
 
         game.jumpTo(295);
-        string screen = "";
+        screen = "";
         for (int i = 0; i < 12 && !screen.Contains("WinGnome"); i++)
         {
             screen = Hit(host);
