@@ -47,6 +47,10 @@ public class AdsManager : MonoBehaviour
             var options = new ShowOptions { resultCallback = handleShowResult };
             Advertisement.Show("rewardedVideo", options);
         }
+        else
+        {
+            handleShowResult(ShowResult.Failed);
+        }
     }
 
     private void handleShowResult(ShowResult result)

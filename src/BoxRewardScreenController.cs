@@ -60,7 +60,7 @@ public class BoxRewardScreenController : AbstractPopupScreenController {
     {
         int rewardDelta = maxReward - minReward;
         int steps = rewardDelta / rewardStep;
-        int r = UnityEngine.Random.Range(0, steps);
+        int r = UnityEngine.Random.Range(0, steps + 1);
         return minReward + r * rewardStep;
     }
 

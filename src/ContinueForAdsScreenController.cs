@@ -87,6 +87,7 @@ public class ContinueForAdsScreenController : AbstractPopupScreenController, IAd
     public void onWatchClick()
     {
         timerActive = false;
+        CancelInvoke("onTimeEnd");
         adsManager.onViewAdsRequested(this);
     }
 

@@ -33,6 +33,7 @@ public class DailyChestScreenController : AbstractPopupScreenController {
     public void init()
     {
         available = true;
+        hint.SetActive(true);
         chestImage.sprite = chestSpriteClosed;
         chestImage.SetNativeSize();
         StateHolder.setChestOpenTime();

@@ -35,7 +35,7 @@ public class DailyTask
 		}
 
 		int maxRandom = (statTargetTo - statTargetFrom) / statTargetStep;
-		int rnd = UnityEngine.Random.Range(0, maxRandom);
+		int rnd = UnityEngine.Random.Range(0, maxRandom + 1);
 		return statTargetFrom + (rnd * statTargetStep);
 	}
 

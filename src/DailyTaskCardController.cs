@@ -160,6 +160,7 @@ public class DailyTaskCardController : MonoBehaviour {
 
     public void startFadeIn()
     {
+        nextTaskCard.nextTaskCard = Instantiate(nextTaskCard, nextTaskCard.transform.parent);
         nextTaskCard.fadeIn(this.transform.position) ;
     }
 

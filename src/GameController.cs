@@ -163,6 +163,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
 
         inCore = false;
         coreInDisplayed = false;
+        gameCompleted = false;
 
         nextBlockNumber = 1;
         backgroundQueue.Add(createBackground());

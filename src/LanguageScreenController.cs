@@ -38,7 +38,10 @@ public class LanguageScreenController : AbstractPopupScreenController {
 
     public void onLanguageClick(string locale)
     {
-        controllers[selectedLocale].setSelected(false);
+        if (controllers.ContainsKey(selectedLocale))
+        {
+            controllers[selectedLocale].setSelected(false);
+        }
         controllers[locale].setSelected(true);
         selectedLocale = locale;
         StateHolder.setSelectedLocale(locale);

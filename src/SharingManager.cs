@@ -54,6 +54,7 @@ public class SharingManager : MonoBehaviour {
 
         Debug.Log("Call delegate");
         callback(screenShot.EncodeToPNG());
+        Destroy(screenShot);
         
         Debug.Log("Completed");
         onCompleted();

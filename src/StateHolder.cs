@@ -467,7 +467,7 @@ public class StateHolder
     {
         // Uses local time truncated to the minute, so seconds are lost. Times saved 30 seconds
         // apart can read back equal.
-        string date = DateTime.Now.ToString("dd.MM.yyyy HH:mm");
+        string date = DateTime.Now.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
         setStringPersistentS(key, date);
     }
 

@@ -22,7 +22,7 @@ public class TargetMotionController : MonoBehaviour
         if (move && (target != null))
         {
             Vector3 dir = target.position - this.transform.position;
-            this.transform.Translate(dir.normalized * speed * Time.deltaTime);
+            this.transform.Translate(dir.normalized * speed * Time.deltaTime, Space.World);
         }
     }
 }

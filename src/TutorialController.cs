@@ -136,6 +136,7 @@ public class TutorialController : MonoBehaviour
         // out.
         clickMove = false;
         waitClick = false;
+        CancelInvoke("displayClick");
         clickMoveSpeed = firstClickMoveSpeed;
         // All points have been shown, for example after the third click when there are 3 points,
         // so the tutorial finishes instead of indexing past the array.
@@ -166,6 +167,11 @@ public class TutorialController : MonoBehaviour
 
     void onCompleted()
     {
+        // A click during the fade-out finds close already waiting.
+        if (IsInvoking("close"))
+        {
+            return;
+        }
         StateHolder.setTutorialPassed(true);
         character.SetTrigger("FadeOut");
         // Uses the length of the state playing on layer 0 at the moment of the trigger as the

@@ -41,6 +41,7 @@ public class WelcomeScreenController : MonoBehaviour {
         gameObject.SetActive(true);
         this.roomCanvas = roomCanvas;
         tutorialMode = true;
+        tutorialPhase = 0;
         popupText.text = LanguageManager.getLocalizedStringByKey("tutorial.welcome.text1");
     }
 
@@ -53,8 +54,8 @@ public class WelcomeScreenController : MonoBehaviour {
             gameObject.SetActive(false);
             return;
         }
-        // tutorialPhase starts at 0, so the first tutorial tap lands here and every later tap goes
-        // to the else branch.
+        // displayTutorial sets tutorialPhase to 0, so the first tutorial tap lands here and every
+        // later tap goes to the else branch.
         if (tutorialPhase == 0)
         {
             popupText.text = LanguageManager.getLocalizedStringByKey("tutorial.welcome.text2");

@@ -32,6 +32,7 @@ public static class Fresh
         GooglePlayGames.PlayGamesPlatform.scores.Clear();
         UnityEngine.AndroidJavaObject.calls.Clear();
         Facebook.Unity.FB.lastRequest = null;
+        UnityEngine.Advertisements.Advertisement.ready = true;
         MouseInputWrapper.touched = false;
         Utils.connectionCheckUrl = isOnline ? Online() : Offline;
         if (prepare != null)

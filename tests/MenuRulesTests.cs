@@ -1,5 +1,6 @@
 // The rules the menus rest on: prices and ads of the shovels, purchases, daily tasks, improvement effects.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.Advertisements;
@@ -116,6 +117,19 @@ public class MenuRulesTests
         StateHolder.setStringPersistentS(key, DateTime.Now.AddHours(-25).ToString("dd.MM.yyyy HH:mm"));
         Assert.True(DailyTasksManager.isTaskExpired(task));
         Assert.True(host.scene.tasksManager.hasExpiredTasks());
+
+        // A time saved under another calendar reads back as now.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            StateHolder.setDailyTaskCreationTime(task);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.InRange((DateTime.Now - StateHolder.getDailyTaskCreationTime(task)).TotalMinutes, 0, 2);
     }
 
     [Fact]

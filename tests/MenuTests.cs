@@ -280,6 +280,14 @@ public class MenuTests
         {
             Assert.Equal(file.hasProperty(loc.localizationKey) ? file.getProperty(loc.localizationKey) : loc.localizationKey, loc.GetComponent<UnityEngine.UI.Text>().text);
         }
+
+        // A saved locale that the list does not hold does not stop a switch.
+        host = Room();
+        StateHolder.setSelectedLocale("de_DE");
+        host.Do("click Settings");
+        host.Do("click Language");
+        host.Do("click LanguageItem 2");
+        Assert.Equal(locales[1], StateHolder.getSelectedLocale());
     }
 
     [Fact]

@@ -133,6 +133,18 @@ public class RoundTests
         Assert.False(game.flashlightOn);
         Assert.False(game.flashlightImage.gameObject.activeSelf);
 
+        // Lost within sight of the end, the next round starts with the one room at the top.
+        game.jumpTo(296);
+        Hit(host);
+        game.alwaysHit = false;
+        Miss(host);
+        host.Do("click Close");
+        screen = host.Do("click Restart");
+        Assert.Single(game.backgroundContainer.GetComponentsInChildren<RoomController>());
+        Assert.DoesNotContain("WinGnome", screen);
+        UntilSliding(host);
+        game.alwaysHit = true;
+
         game.jumpTo(295);
         screen = "";
         for (int i = 0; i < 12 && !screen.Contains("WinGnome"); i++)
@@ -164,6 +176,8 @@ public class RoundTests
         Assert.Equal(shovelId, game.shovelController.shovel.shovelId);
         Assert.NotNull(game.shovelController.emitter);
         game.alwaysHit = true;
+        // Turned over, the rocket still flies to its target.
+        game.shovelController.emitter.emitters[0].prefab.transform.Rotate(0, 0, 180);
         host.Do("tap");
         host.Do("wait 0.05");
         host.Do("tap");
@@ -254,16 +268,28 @@ public class RoundTests
         Assert.False(host.scene.popups.gameObject.activeSelf);
     }
 
+    // Skipped, failed, not ready, or asked for once the hearts have run out: the round is lost once.
     [Theory]
-    [InlineData(ShowResult.Skipped)]
-    [InlineData(ShowResult.Failed)]
-    public void AnAdNotWatchedToTheEndLosesTheRound(ShowResult result)
+    [InlineData(ShowResult.Skipped, true, false)]
+    [InlineData(ShowResult.Failed, true, false)]
+    [InlineData(ShowResult.Finished, false, false)]
+    [InlineData(ShowResult.Skipped, true, true)]
+    public void AnAdNotWatchedToTheEndLosesTheRound(ShowResult result, bool ready, bool heartsRunOut)
     {
         Host host = Playing(online: true);
+        StateHolder.registerDailyTask(2, DailyTaskList.loadDefault().getById("games.daily"));
         Miss(host);
+        ContinueForAdsScreenController popup = host.scene.popups.continueForAds.GetComponent<ContinueForAdsScreenController>();
+        for (int i = 0; heartsRunOut && i < 500 && popup.heartImage.sprite.name != "heart.5"; i++)
+        {
+            host.Do("wait 0.02");
+        }
         Advertisement.nextResult = result;
+        Advertisement.ready = ready;
         string screen = host.Do("click Watch");
         Assert.True(screen.Contains("Depth: 0"), screen);
+        host.Do("wait 1");
+        Assert.Equal(1, StateHolder.getDailyTaskStat("games.daily"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stands in for the Unity Ads service (UnityEngine.Advertisements): an ad is always ready and "plays" at once.
+// Stands in for the Unity Ads service (UnityEngine.Advertisements): an ad is ready unless a test
+// says not, and "plays" at once.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -11,7 +12,9 @@ namespace UnityEngine.Advertisements
     {
         // What the next Show answers (for tests); back to Finished after each Show.
         public static ShowResult nextResult = ShowResult.Finished;
-        public static bool IsReady(string placementId) { return true; }
+        // Whether an ad is ready (for tests).
+        public static bool ready = true;
+        public static bool IsReady(string placementId) { return ready; }
         public static void Show(string placementId, ShowOptions options)
         {
             var r = nextResult;

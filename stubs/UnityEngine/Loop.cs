@@ -121,6 +121,9 @@ namespace UnityEngine
             invokes.Add(new Timed { owner = owner, method = method, due = time + delay });
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) { invokes.RemoveAll(i => i.owner == owner && i.method == method); }
+        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Exists(i => i.owner == owner && i.method == method);
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator it)
         {
             if (!owner.go.activeInHierarchy)

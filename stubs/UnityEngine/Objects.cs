@@ -134,6 +134,8 @@ namespace UnityEngine
     {
         internal bool awoken, started, live; // live: OnEnable has run and OnDisable not since
         public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
+        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
     }
 

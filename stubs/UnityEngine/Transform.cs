@@ -1,5 +1,7 @@
 // Stands in for UnityEngine.Transform and RectTransform: the object hierarchy and plain 2D
-// placement (world position = parent's world position + localPosition x parent's world scale).
+// placement (world position = parent's world position + localPosition x parent's world scale;
+// rotation only turns Translate's own axes).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,8 +28,18 @@ namespace UnityEngine
             set => lr = new Quaternion { euler = parentT == null ? value.euler : value.euler - parentT.rotation.euler };
         }
 
-        // Moves by the given amount in world units (rotation is not applied).
-        public void Translate(Vector3 translation) { position += translation; }
+        // Moves by the given amount along the object's own axes (its z rotation applied), or in
+        // world units with Space.World.
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            if (relativeTo == Space.Self)
+            {
+                double a = rotation.euler.z * Math.PI / 180, c = Math.Cos(a), s = Math.Sin(a);
+                translation = new Vector3((float)(translation.x * c - translation.y * s), (float)(translation.x * s + translation.y * c), translation.z);
+            }
+            position += translation;
+        }
         public void Rotate(Vector3 eulers) { lr.euler += eulers; }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
@@ -61,6 +73,8 @@ namespace UnityEngine
             if (was != go.activeInHierarchy) EngineLoop.Refresh(go);
         }
     }
+
+    public enum Space { World, Self }
 
     // A UI transform: anchoredPosition is its local x, y; rect is sizeDelta centred on the pivot (0.5).
     public sealed class RectTransform : Transform
