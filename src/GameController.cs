@@ -505,6 +505,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
     public void restart()
     {
         init();
+        slider.gameObject.SetActive(true);
         optionsMenu.SetActive(false);
         character.reset();
         character.prepare();

@@ -133,16 +133,19 @@ public class RoundTests
         Assert.False(game.flashlightOn);
         Assert.False(game.flashlightImage.gameObject.activeSelf);
 
-        // Lost within sight of the end, the next round starts with the one room at the top.
+        // Lost within sight of the end, the gnome then falling through to the other side: the
+        // next round starts with the one room at the top, and its slider.
         game.jumpTo(296);
         Hit(host);
         game.alwaysHit = false;
         Miss(host);
         host.Do("click Close");
+        game.dectivateOnGameEnd();
         screen = host.Do("click Restart");
         Assert.Single(game.backgroundContainer.GetComponentsInChildren<RoomController>());
         Assert.DoesNotContain("WinGnome", screen);
         UntilSliding(host);
+        Assert.True(slider.gameObject.activeSelf);
         game.alwaysHit = true;
 
         game.jumpTo(295);
