@@ -267,7 +267,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
         {
             indicator.addValue(secondZoneBonus);
             indicator.gameObject.SetActive(true);
-            if (indicatorMode == 1)
+            if (indicatorMode == Gameplay.TIMER_MODE_LIGHT)
             {
                 flashlightOn = true;
                 updateLight();
@@ -643,7 +643,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
             {
                 indicatorMode = curGameplayPoint.secondZone;
                 updateIndicator();
-                if (indicatorMode == 1)
+                if (indicatorMode == Gameplay.TIMER_MODE_LIGHT)
                 {
                     flashlightOn = true;
                     updateLight();
@@ -717,7 +717,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
 
     private void updateIndicator()
     {
-        if (indicatorMode == 0)
+        if (indicatorMode == Gameplay.TIMER_MODE_NONE)
         {
             indicator.gameObject.SetActive(false);
         }
@@ -751,7 +751,7 @@ public class GameController : MonoBehaviour, IScreenCloseListener, IIndicatorLis
 
     public void onEmpty()
     {
-        if (indicatorMode == 1)
+        if (indicatorMode == Gameplay.TIMER_MODE_LIGHT)
         {
             flashlightOn = false;
             updateLight();

@@ -63,8 +63,8 @@ public class IndicatorController : MonoBehaviour
         this.listener = listener;
         // Mode 1 shows the light icons and mode 2 the temperature icons. Any other mode hides
         // both.
-        setIconEnabled(lightIcon, mode == 1);
-        setIconEnabled(tempIcon, mode == 2);
+        setIconEnabled(lightIcon, mode == Gameplay.TIMER_MODE_LIGHT);
+        setIconEnabled(tempIcon, mode == Gameplay.TIMER_MODE_TEMP);
 
         gameObject.SetActive(true);
     }

@@ -236,7 +236,7 @@ public class SliderController : MonoBehaviour {
         target2Right = targetArea2.anchoredPosition.x + targetArea2.rect.xMax;
 
         targetArea2.gameObject.SetActive(true);
-        if (mode == 1) {
+        if (mode == Gameplay.TIMER_MODE_LIGHT) {
             secondZoneBackground.sprite = secondZoneLightBackground;
             secondZoneIcon.sprite = secondZoneLightIcon;
         } else {
