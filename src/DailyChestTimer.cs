@@ -24,7 +24,7 @@ public class DailyChestTimer : MonoBehaviour {
 	private DateTime targetTime;
 
 	public void reset(){
-		startTime = StateHolder.getTime("net.prilenix.gnomez." + this.timeParamKey);
+		startTime = StateHolder.getTime(StateHolder.GNOMEZ_PROP_PREFIX + this.timeParamKey);
 		targetTime = startTime.AddSeconds(this.timeoutSeconds);
 
 		chestButton.interactable = false;
