@@ -119,7 +119,7 @@ public class EmittedObjectController : MonoBehaviour {
         alive = false;
 
         collisionRegistered = true;
-        GameObject fx = Instantiate(destructionFXPrefab, other.transform.position, Quaternion.identity, other.transform);
+        Instantiate(destructionFXPrefab, other.transform.position, Quaternion.identity, other.transform);
         if (blowbackAfterCollision) {
             character.characterPhysics.blowback();
         }

@@ -18,7 +18,7 @@ public class MouseInputWrapper {
             firstTouch = Input.GetTouch(0);
             haveFirstTouch = true;
         }
-        bool pressed = !Input.touchSupported ? Input.GetMouseButton(0) : haveFirstTouch && (firstTouch.phase.Equals(TouchPhase.Began) || firstTouch.phase.Equals(TouchPhase.Moved) || firstTouch.phase.Equals(TouchPhase.Stationary)) ? true : false;
+        bool pressed = !Input.touchSupported ? Input.GetMouseButton(0) : haveFirstTouch && (firstTouch.phase.Equals(TouchPhase.Began) || firstTouch.phase.Equals(TouchPhase.Moved) || firstTouch.phase.Equals(TouchPhase.Stationary));
         return pressed;
     }
 
@@ -37,7 +37,7 @@ public class MouseInputWrapper {
             firstTouch = Input.GetTouch(0);
             haveFirstTouch = true;
         }
-        bool pressed = !Input.touchSupported ? Input.GetMouseButton(0) : haveFirstTouch && (firstTouch.phase.Equals(TouchPhase.Began) || firstTouch.phase.Equals(TouchPhase.Moved) || firstTouch.phase.Equals(TouchPhase.Stationary)) ? true : false;
+        bool pressed = !Input.touchSupported ? Input.GetMouseButton(0) : haveFirstTouch && (firstTouch.phase.Equals(TouchPhase.Began) || firstTouch.phase.Equals(TouchPhase.Moved) || firstTouch.phase.Equals(TouchPhase.Stationary));
         if (!pressed)
         {
             touched = false;
@@ -52,9 +52,7 @@ public class MouseInputWrapper {
 
     public static Vector2 getTouchPosition()
     {
-        Vector3 obj = new Vector3();
-        obj = !Input.touchSupported ? new Vector2(Input.mousePosition.x, Input.mousePosition.y) : Input.GetTouch(0).position;
-        return obj;
+        return !Input.touchSupported ? new Vector2(Input.mousePosition.x, Input.mousePosition.y) : Input.GetTouch(0).position;
     }
 
     public static bool isMouseDown()
