@@ -27,7 +27,7 @@ public class AnimatedShovelController : MonoBehaviour
     public float play()
     {
         Shovel shovel = StateHolder.getSelectedShovel();
-        sprite.sprite = Resources.Load<Sprite>("Sprites/Shovels/" + shovel.imageName);
+        sprite.sprite = Resources.Load<Sprite>(ShovelStoreProductController.SHOVEL_SPRITES_PATH + shovel.imageName);
         gameObject.SetActive(true);
         anim.speed = 2;
         float animLength = anim.GetCurrentAnimatorStateInfo(0).length / 2;

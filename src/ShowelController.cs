@@ -27,7 +27,7 @@ public class ShowelController : MonoBehaviour
         diggSound = GetComponent<AudioSource>();
         shovel = StateHolder.getSelectedShovel();
         SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-        spriteRenderer.sprite = Resources.Load<Sprite>("Sprites/Shovels/" + shovel.imageName);
+        spriteRenderer.sprite = Resources.Load<Sprite>(ShovelStoreProductController.SHOVEL_SPRITES_PATH + shovel.imageName);
         
         if (shovel.emitterController != null) {
             emitter = emitters.Find(shovel.emitterController).gameObject.GetComponent<AbstractEmitter>();
