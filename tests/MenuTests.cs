@@ -1,4 +1,4 @@
-// Jobs 9 to 20 (the room's menus and the options), each driven through the example's scene.
+// The room's menus and the options, each driven through the example's scene.
 using System;
 using System.IO;
 using System.Linq;
