@@ -75,7 +75,6 @@ public class MenuRulesTests
         Host host = Fresh.Start();
         DailyTask ads = DailyTaskList.loadDefault().getById("ads.daily");
         StateHolder.registerDailyTask(2, ads);
-        string p = StateHolder.GNOMEZ_PROP_PREFIX;
         Apply("bool", "ads.disabled", "true");
         Apply("int", "coins", "30");
         Apply("int", "coins", "+500");
