@@ -135,7 +135,6 @@ public class DailyTaskCardController : MonoBehaviour {
     {
         Regex rgx = new Regex(@"{[^}]+}");
         string result = LanguageManager.getLocalizedStringByKey(task.descriptionKey);
-        int idx = 0;
         foreach (Match match in rgx.Matches(result))
         {
             string key = match.Value;
